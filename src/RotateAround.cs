@@ -1,0 +1,19 @@
+using UnityEngine;
+
+	public class RotateAround : MonoBehaviour {
+
+	public Transform targetPosition;
+	void Update () {
+		RotateAroundPlayer();
+
+		}
+
+	void RotateAroundPlayer(){
+		// Searches for the Ring object until one exists. Facing starts the following frame.
+		if (!targetPosition) {
+			targetPosition = GameObject.FindGameObjectWithTag ("Ring").transform;
+			} else {
+			transform.LookAt (targetPosition);
+			}
+		}
+  }
