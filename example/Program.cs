@@ -62,7 +62,8 @@ public static class Program
         Engine.Frame();
     }
 
-    // A button's or a trigger's event: the method on the behaviours of the active object that have it.
+    // A button's or a trigger's event: the method on the behaviours of the active object that have
+    // it, a public one for a button and OnTriggerEnter, which may be private, for a trigger.
     static void Send(string name, string method, params object[] args)
     {
         var target = Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);

@@ -259,7 +259,7 @@ namespace UnityEngine
         internal const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         const double step = 0.02, slack = 1e-9;
 
-        public class Pending
+        internal class Pending
         {
             public MonoBehaviour owner;
             public string method;

@@ -53,12 +53,12 @@ public class GameTests
     {
         PlayerPrefs.SetInt("Stars", 7);
         PlayerPrefs.SetInt("coins", 50);
-        Menu("wait 0.02");
+        Menu("wait 0.68");
         Assert.Equal("7", Find("Stars").GetComponent<Text>().text);
         Assert.Equal("50", Find("Coins").GetComponent<Text>().text);
         Assert.True(Active("CoinsButton"));
         Assert.False(Active("MoreAppsButton"));
-        Run("wait 0.7");
+        Run("wait 0.04");
         Assert.True(Active("MoreAppsButton"));
         Assert.False(Active("RateButton"));
         Run("wait 2.1");
