@@ -214,9 +214,9 @@ public static class Program
         var swing = Make("SwingHurdle", level).AddComponent<StopHurdle>();
         swing.Rotations = new[] { 60f, -60f };
         swing.Wait = 1;
-        var hammers = Make("Hammers", level);
-        hammers.AddComponent<WallHammer>().Hammers = Numbered("Hammer", 2, hammers, true);
-        foreach (var hammer in hammers.GetComponent<WallHammer>().Hammers) {
+        var wallHammer = Make("Hammers", level).AddComponent<WallHammer>();
+        wallHammer.Hammers = Numbered("Hammer", 2, wallHammer.gameObject, true);
+        foreach (var hammer in wallHammer.Hammers) {
             hammer.AddComponent<Animator>();
         }
         var octopus = Make("Octopus", level).AddComponent<OctopusMovementController>();
