@@ -41,6 +41,7 @@ public static class Program
                 break;
             case "swipe":
                 Touch(TouchPhase.Began, words[1]);
+                Touch(TouchPhase.Moved, words[2]);
                 Touch(TouchPhase.Ended, words[2]);
                 Input.touches = new Touch[0];
                 break;

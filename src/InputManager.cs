@@ -42,7 +42,7 @@ public class InputManager : MonoBehaviour {
 					cc.Val = t;
 				}
 			}
-			else {
+			else if (!fp) {
 				if (t > 0) {
 					t = t - 0.01f;
 					if (t < 0) {
@@ -83,9 +83,9 @@ public class InputManager : MonoBehaviour {
 		for (int j = 0; j < Input.touchCount ; j++) {
 			if (validTouch) {
 				Touch t = Input.GetTouch(j);
-				// Moved also overwrites the start, so the swipe direction comes from the last
-				// movement before release. Equal heights do nothing.
-				if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved) {
+				// The swipe direction comes from where the touch began to where it is released.
+				// Equal heights do nothing.
+				if (t.phase == TouchPhase.Began) {
 					
 					startTouchPosition = t.position.y;
 				}

@@ -6,6 +6,7 @@ public class JumpTutorial : MonoBehaviour {
 	public GameObject SlideImage;
 	public GameObject hideObj;
 	bool onRepeat;
+	bool onShow;
 	float startTouchPosition;
 	float endTouchPosition;
 	CharacterControl cc;
@@ -43,12 +44,14 @@ public class JumpTutorial : MonoBehaviour {
         // Play stays frozen until a swipe. Update still runs at timeScale 0, so touches are still
         // read.
         Time.timeScale = 0;
+		onShow = true;
 		if (JumpImage) {
 			JumpImage.SetActive(true);
 		}
 	}
 	void HideJump () {
 		Time.timeScale = 1;
+		onShow = false;
 		if (JumpImage) {
 			JumpImage.SetActive(false);
 		}
@@ -59,12 +62,14 @@ public class JumpTutorial : MonoBehaviour {
 	void ShowSlide () {
 		print("coming");
         Time.timeScale = 0;
+		onShow = true;
 		if (SlideImage) {
 			SlideImage.SetActive(true);
 		}
 	}
 	void HideSlide () {
         Time.timeScale = 1;
+		onShow = false;
 		if (SlideImage) {
 			SlideImage.SetActive(false);
 		}
@@ -81,13 +86,13 @@ public class JumpTutorial : MonoBehaviour {
 			else if (t.phase == TouchPhase.Ended ) {
 				
 				endTouchPosition = t.position.y;
-				// A swipe must move more than 15 pixels up or down. Releasing restores time and
-				// performs the move that was shown.
-				if (endTouchPosition > startTouchPosition + 15) {
+				// While its hint shows, a swipe of more than 15 pixels the shown way restores time
+				// and performs the move.
+				if (onShow && gameObject.name == "Jump" && endTouchPosition > startTouchPosition + 15) {
                     HideJump();
 					
 				}
-				else if (endTouchPosition < startTouchPosition - 15) {
+				else if (onShow && gameObject.name == "Slide" && endTouchPosition < startTouchPosition - 15) {
                     HideSlide();
 				}
 

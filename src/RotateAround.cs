@@ -11,7 +11,10 @@ using UnityEngine;
 	void RotateAroundPlayer(){
 		// Searches for the Ring object until one exists. Facing starts the following frame.
 		if (!targetPosition) {
-			targetPosition = GameObject.FindGameObjectWithTag ("Ring").transform;
+			GameObject ring = GameObject.FindGameObjectWithTag ("Ring");
+			if (ring) {
+				targetPosition = ring.transform;
+			}
 			} else {
 			transform.LookAt (targetPosition);
 			}

@@ -138,12 +138,12 @@ public class GameTests
     public void ForwardBackwardAndStopDriveTheSpeedAndTheRider()
     {
         Level(1, "click InputManager Forward", "wait 0.2");
-        Assert.Equal(0.3f, Rider.Val, 3);
+        Assert.Equal(0.925f, Rider.Val, 3);
         Assert.True(Rider.transform.position.x > 49);
         Run("click InputManager Stop", "wait 0.1");
-        Assert.Equal(0.25f, Rider.Val, 3);
+        Assert.Equal(0.35f, Rider.Val, 3);
         Run("click InputManager Backward", "wait 0.4");
-        Assert.Equal(-0.55f, Rider.Val, 3);
+        Assert.Equal(-0.45f, Rider.Val, 3);
     }
 
     [Fact]
@@ -267,7 +267,8 @@ public class GameTests
     [Fact]
     public void TutorialFreezesTimeUntilASwipeOfOver15Pixels()
     {
-        Level(1, "enter Jump", "swipe 100 115");
+        // Only the hint that shows reacts, and only to a swipe its way.
+        Assert.DoesNotContain("animation", Level(1, "swipe 100 130", "enter Jump", "swipe 100 115", "swipe 100 80"));
         Assert.Equal(0, Time.timeScale);
         Assert.True(Active("JumpImage"));
         Assert.Contains("Rider1 animation Jump", Run("swipe 100 116"));
@@ -286,6 +287,13 @@ public class GameTests
         Assert.Equal(60f, Find("SwingHurdle").transform.localRotation.eulerAngles.z);
         Run("wait 1");
         Assert.InRange(Find("SwingHurdle").transform.localRotation.eulerAngles.z, -60f, 59f);
+        // A watcher whose ring is not there yet keeps looking for it.
+        var build = Engine.scenes["GamePlay"];
+        Engine.scenes["GamePlay"] = () => { build(); Engine.objects.Where(g => g.tag == "Ring").ToList().ForEach(g => g.tag = "Untagged"); };
+        Assert.DoesNotContain("exception", Level(1));
+        Find("Ring").tag = "Ring";
+        Run("wait 0.04");
+        Assert.Equal(45f, Find("Watcher").transform.localRotation.eulerAngles.y, 3);
     }
 
     [Fact]
