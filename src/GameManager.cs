@@ -262,10 +262,10 @@ public class GameManager : MonoBehaviour {
 			// the scene activates only when the bar is full.
 			float progress = Mathf.Clamp01(ao.progress / 0.9f);
 
-			if (progress * 1f == 1f) {
-				slider.gameObject.GetComponent<Image>().fillAmount += 0.025f;
+			if (progress == 1f) {
+				slider.GetComponent<Image>().fillAmount += 0.025f;
 			}
-			if (slider.gameObject.GetComponent<Image>().fillAmount == 1)
+			if (slider.GetComponent<Image>().fillAmount == 1)
 			{
 				ao.allowSceneActivation = true;
 			}
@@ -292,10 +292,10 @@ public class GameManager : MonoBehaviour {
 		{
 			float progress = Mathf.Clamp01(ao.progress / 0.9f);
 
-			if (progress * 1f == 1f) {
-				slider.gameObject.GetComponent<Image>().fillAmount += 0.025f;
+			if (progress == 1f) {
+				slider.GetComponent<Image>().fillAmount += 0.025f;
 			}
-			if (slider.gameObject.GetComponent<Image>().fillAmount == 1)
+			if (slider.GetComponent<Image>().fillAmount == 1)
 			{
 				ao.allowSceneActivation = true;
 			}
@@ -321,10 +321,10 @@ public class GameManager : MonoBehaviour {
 		{
 			float progress = Mathf.Clamp01(ao.progress / 0.9f);
 
-			if (progress * 1f == 1f) {
-				slider.gameObject.GetComponent<Image>().fillAmount += 0.025f;
+			if (progress == 1f) {
+				slider.GetComponent<Image>().fillAmount += 0.025f;
 			}
-			if (slider.gameObject.GetComponent<Image>().fillAmount == 1)
+			if (slider.GetComponent<Image>().fillAmount == 1)
 			{
 				ao.allowSceneActivation = true;
 			}

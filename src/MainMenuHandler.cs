@@ -76,11 +76,11 @@ IEnumerator wait_for_loading(){
 
 		// The bar only starts filling once loading reaches that point. At 0.025 per frame it fills
 		// in about 40 frames.
-		if (progress*1 == 1) {		
-			slider.gameObject.GetComponent<Image> ().fillAmount += 0.025f;
+		if (progress == 1) {		
+			slider.GetComponent<Image> ().fillAmount += 0.025f;
 		}
 
-		if (slider.gameObject.GetComponent<Image> ().fillAmount == 1) {
+		if (slider.GetComponent<Image> ().fillAmount == 1) {
 			// The scene switches only after the bar shows full.
 			ao.allowSceneActivation = true;
 		}				
