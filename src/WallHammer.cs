@@ -20,7 +20,7 @@ public class WallHammer : MonoBehaviour
 		int f = Random.Range (0, Hammers.Length);
 
 		if (Hammers[f]) {
-			Hammers [f].gameObject.GetComponent<Animator>().SetTrigger ("Play");
+			Hammers [f].GetComponent<Animator>().SetTrigger ("Play");
 		}
 
 		OnRepeat = false;
