@@ -82,16 +82,16 @@ public class InputManager : MonoBehaviour {
 	void checkTouch () {
 		for (int j = 0; j < Input.touchCount ; j++) {
 			if (validTouch) {
-				Touch t = Input.GetTouch(j);
+				Touch touch = Input.GetTouch(j);
 				// The swipe direction comes from where the touch began to where it is released.
 				// Equal heights do nothing.
-				if (t.phase == TouchPhase.Began) {
+				if (touch.phase == TouchPhase.Began) {
 					
-					startTouchPosition = t.position.y;
+					startTouchPosition = touch.position.y;
 				}
-				else if (t.phase == TouchPhase.Ended) {
+				else if (touch.phase == TouchPhase.Ended) {
 					
-					endTouchPosition = t.position.y;
+					endTouchPosition = touch.position.y;
 					if (endTouchPosition > startTouchPosition ) {
 						cc.Jump();
 					}
