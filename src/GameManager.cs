@@ -25,7 +25,7 @@ public class GameManager : MonoBehaviour {
     int chance;
     int chancesUsed;
     int chanceLimit;
-    int i;
+    int starsShown;
     int chancesForRevive;
 
     /// <summary>
@@ -164,8 +164,8 @@ public class GameManager : MonoBehaviour {
             RateUsDialogue.SetActive(true);
         }
         WinDialogue.SetActive(true);
-        i = 0;
-        // Reveals one star every 0.72 s after 0.2 s. i counts the stars shown and is reset just
+        starsShown = 0;
+        // Reveals one star every 0.72 s after 0.2 s. starsShown counts them and is reset just
         // above.
         InvokeRepeating("ActiveStars", 0.2f, 0.72f);
         // Stars are 3 minus crashes, e.g. one crash gives 2. This must be saved before SetStars,
@@ -177,9 +177,9 @@ public class GameManager : MonoBehaviour {
 
     public void ActiveStars () {
         print("123");
-        if (i  < (3-chancesUsed)) {
-            stars.transform.GetChild(i).gameObject.SetActive(true);
-            i++;
+        if (starsShown  < (3-chancesUsed)) {
+            stars.transform.GetChild(starsShown).gameObject.SetActive(true);
+            starsShown++;
         }
         else {
             // With no argument, this stops every pending Invoke on this component.
@@ -189,14 +189,14 @@ public class GameManager : MonoBehaviour {
 
 
      public void SetStars () {
-        int stars =0;
+        int totalStars =0;
         // Levels not yet won read as 0.
         for (int i = 0 ; i <15 ; i++)
         {
             int star = PlayerPrefs.GetInt("S"+(i+1));
-            stars = stars + star;
+            totalStars = totalStars + star;
         }
-        PlayerPrefs.SetInt("Stars", stars);
+        PlayerPrefs.SetInt("Stars", totalStars);
     }
 
     public void UnlockNext ()
